@@ -27,6 +27,10 @@ public class InputController : MonoBehaviour
             Touch touch = Input.GetTouch(i);
 
             TouchPhase phase = touch.phase;
+            if (phase == TouchPhase.Moved)
+                GameController.instance.ProcessInputMove(touch.deltaPosition);
+            else if (phase == TouchPhase.Ended)
+                GameController.instance.ProcessInputFire();
         }
     }
 }

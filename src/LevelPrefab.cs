@@ -205,7 +205,7 @@ public class LevelPrefab: MonoBehaviour
     /// keepSpeed only matters on a state change: speed is saved before going kinematic and restored
     /// after leaving it, because a kinematic body loses its velocity.
     /// </summary>
-    public void ToggleCubePhysics(bool physicsIsOn, bool keepSpeed)
+    public void ToggleCubePhysics(bool physicsIsOn, bool keepSpeed = false)
     {
         foreach (var cube in cubes)
         {

@@ -1,0 +1,119 @@
+// Stand-in for Unity's services (Time, Application, PlayerPrefs, Input/Touch, Debug) and the inspector attributes.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float time { get; private set; }
+        public static float deltaTime { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static float realtimeSinceStartup => unscaledTime;
+        public static float timeScale { get; set; } = 1f;
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static int frameCount { get; private set; }
+
+        internal static void Advance(float dt)
+        {
+            unscaledDeltaTime = dt;
+            unscaledTime += dt;
+            deltaTime = dt * timeScale;
+            time += deltaTime;
+            frameCount++;
+        }
+
+        internal static void Reset()
+        {
+            time = deltaTime = unscaledTime = unscaledDeltaTime = 0f;
+            timeScale = 1f;
+            frameCount = 0;
+        }
+    }
+
+    public static class Application
+    {
+        public static int targetFrameRate { get; set; }
+        public static bool isEditor => false;
+
+        /// <summary>The folder GAME_DATA_PATH names, else the user's local application data folder.</summary>
+        public static string persistentDataPath
+        {
+            get
+            {
+                var path = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+                if (string.IsNullOrEmpty(path))
+                    path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "merge-cubes");
+                Directory.CreateDirectory(path);
+                return path;
+            }
+        }
+
+        public static void OpenURL(string url) => Console.WriteLine("[url] " + url);
+        public static void Quit() => Engine.Quit();
+    }
+
+    public static class PlayerPrefs
+    {
+        static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        public static void SetInt(string key, int value) => values[key] = value;
+        public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
+        public static void SetFloat(string key, float value) => values[key] = value;
+        public static float GetFloat(string key, float defaultValue = 0f) => values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
+        public static void SetString(string key, string value) => values[key] = value;
+        public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
+        public static bool HasKey(string key) => values.ContainsKey(key);
+        public static void DeleteKey(string key) => values.Remove(key);
+        public static void Save() { }
+    }
+
+    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+    public struct Touch
+    {
+        public int fingerId { get; set; }
+        public TouchPhase phase { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 deltaPosition { get; set; }
+    }
+
+    public static class Input
+    {
+        static readonly List<Touch> pending = new List<Touch>();
+        static readonly List<Touch> current = new List<Touch>();
+
+        public static int touchCount => current.Count;
+        public static Touch GetTouch(int index) => current[index];
+
+        internal static void Feed(TouchPhase phase, Vector2 delta) => pending.Add(new Touch { phase = phase, deltaPosition = delta });
+        internal static void BeginFrame() { current.Clear(); current.AddRange(pending); pending.Clear(); }
+        internal static void EndFrame() => current.Clear();
+    }
+
+    public static class Debug
+    {
+        public static void Log(object message) => Console.WriteLine(message);
+        public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
+        public static void LogError(object message) => Console.WriteLine("Error: " + message);
+        public static void LogException(Exception e) => Console.WriteLine("Exception: " + e);
+    }
+
+    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
+    [AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute { public RequireComponent(Type type) { } }
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class CreateAssetMenuAttribute : Attribute
+    {
+        public string fileName { get; set; }
+        public string menuName { get; set; }
+        public int order { get; set; }
+    }
+}
