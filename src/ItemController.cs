@@ -120,6 +120,15 @@ public class ItemController : MonoBehaviour
         itemTypeToGive = itemType;
         itemCountToGive = itemCount;
         onSuccessCallback = onSuccess;
+        GameController.instance.events.adStarted.Invoke(placement, true);
+        Ads.AdNetwork.ShowRewarded(placement, result =>
+        {
+            GameController.instance.events.adFinished.Invoke(placement, result);
+            if (result)
+                OnRewardedSuccess();
+            else
+                OnRewardedFail();
+        });
     }
 
     private void OnRewardedSuccess()

@@ -635,7 +635,7 @@ public class LevelController : MonoBehaviour
         {
             return;
         }
-        CreateCube();
+        CreateCube(IsAdReady() && shotsSinceAd >= shotsTillAd ? MainConfig.instance.adCube : null);
     }
 
     /// <summary>
@@ -998,6 +998,8 @@ public class LevelController : MonoBehaviour
         // within 10 units, so fewer may appear.
         CreateCoins(5, pos);
         adCube.Clear();
+        GameController.instance.events.adStarted.Invoke(GameController.PL_INTER_COIN, true);
+        Ads.AdNetwork.ShowInterstitial(GameController.PL_INTER_COIN, result => GameController.instance.events.adFinished.Invoke(GameController.PL_INTER_COIN, result));
     }
 
     void CreateCoins(int count, Vector3 startPos)

@@ -100,7 +100,7 @@ namespace UnityEngine
         public static void LogException(Exception e) => Console.WriteLine("Exception: " + e);
     }
 
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+    [AttributeUsage(AttributeTargets.All)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
@@ -116,4 +116,10 @@ namespace UnityEngine
         public string menuName { get; set; }
         public int order { get; set; }
     }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    // GameController names this namespace and calls nothing in it.
+    public static class SceneManager { }
 }

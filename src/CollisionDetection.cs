@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public static class CollisionDetection
+{
+    /// <summary>
+    /// True when the bounds of the two objects' colliders intersect.
+    /// </summary>
+    public static bool IsTouching(GameObject a, GameObject b)
+    {
+        Collider colliderA = a.GetComponent<Collider>();
+        Collider colliderB = b.GetComponent<Collider>();
+        if (colliderA == null || colliderB == null)
+        {
+            return false;
+        }
+
+        return colliderA.bounds.Intersects(colliderB.bounds);
+    }
+}

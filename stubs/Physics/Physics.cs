@@ -1,0 +1,256 @@
+// Stand-in for Unity's UnityEngine.Physics (no Unity here): the per-frame step (gravity, velocities, box contacts, triggers) and the overlap / sphere-cast queries.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public static class Physics
+    {
+        /// <summary>Boxes closer than this count as touching, so resting pairs stay in contact.</summary>
+        const float Epsilon = 0.001f;
+
+        public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
+
+        // Pairs (by instance id) touching at the end of the last step.
+        static HashSet<long> _contacts = new HashSet<long>();
+        static HashSet<long> _triggers = new HashSet<long>();
+
+        static Physics() { Engine.PhysicsStep += Step; }
+
+        /// <summary>Touching this class runs its static constructor, which hooks the step into the frame loop.</summary>
+        internal static void EnsureHooked() { }
+
+        struct Contact
+        {
+            public Collider a, b;
+            public bool trigger, isNew;
+            public Vector3 relativeVelocity; // a's body minus b's
+        }
+
+        static void Step()
+        {
+            float dt = Time.deltaTime;
+            if (dt <= 0f) return;
+
+            // 1. Integrate: gravity, then move by velocity.
+            foreach (Rigidbody rb in new List<Rigidbody>(Engine.Live<Rigidbody>()))
+            {
+                if (rb == null || rb.isKinematic || !rb.gameObject.activeInHierarchy) continue;
+                if (rb.useGravity) rb.velocity += gravity * dt;
+                rb.transform.position += rb.velocity * dt;
+            }
+
+            // 2. Contacts, lower boxes first so stacks settle from the bottom.
+            List<Collider> cols = LiveColliders();
+            cols.Sort((p, q) => p.bounds.min.y.CompareTo(q.bounds.min.y));
+            var bodies = new Rigidbody[cols.Count];
+            for (int i = 0; i < cols.Count; i++) bodies[i] = cols[i].attachedRigidbody;
+
+            var contacts = new HashSet<long>();
+            var triggers = new HashSet<long>();
+            var events = new List<Contact>();
+            for (int i = 0; i < cols.Count; i++)
+            {
+                for (int j = i + 1; j < cols.Count; j++)
+                {
+                    Collider a = cols[i], b = cols[j];
+                    Rigidbody ra = bodies[i], rb = bodies[j];
+                    if (ra == null && rb == null) continue;
+                    if (ra != null && ReferenceEquals(ra, rb)) continue;
+                    Bounds ba = a.bounds, bb = b.bounds;
+                    long key = Key(a, b);
+
+                    if (a.isTrigger || b.isTrigger)
+                    {
+                        if (!Touching(ba, bb, 0f, true)) continue;
+                        triggers.Add(key);
+                        events.Add(new Contact { a = a, b = b, trigger = true, isNew = !_triggers.Contains(key) });
+                        continue;
+                    }
+
+                    bool dynA = ra != null && !ra.isKinematic, dynB = rb != null && !rb.isKinematic;
+                    if (!dynA && !dynB) continue;
+                    if (!Touching(ba, bb, Epsilon, false)) continue;
+                    contacts.Add(key);
+                    if (!_contacts.Contains(key))
+                        events.Add(new Contact { a = a, b = b, isNew = true, relativeVelocity = VelocityOf(ra) - VelocityOf(rb) });
+                    Resolve(ba, bb, dynA ? ra : null, dynB ? rb : null);
+                }
+            }
+            _contacts = contacts;
+            _triggers = triggers;
+
+            // 3. Messages, skipping anything destroyed or deactivated by an earlier handler.
+            foreach (Contact c in events)
+            {
+                if (c.trigger)
+                {
+                    string message = c.isNew ? "OnTriggerEnter" : "OnTriggerStay";
+                    SendTo(c.a, c.b, message, c.b);
+                    SendTo(c.b, c.a, message, c.a);
+                }
+                else
+                {
+                    SendTo(c.a, c.b, "OnCollisionEnter", MakeCollision(c.b, c.relativeVelocity));
+                    SendTo(c.b, c.a, "OnCollisionEnter", MakeCollision(c.a, -c.relativeVelocity));
+                }
+            }
+        }
+
+        /// <summary>
+        /// Pushes the moving body out of the other along the axis of least overlap and stops its motion
+        /// into it. A body pushed up with gravity on rests: it loses sideways and angular speed (a body
+        /// without gravity presses on nothing, so it slides on).
+        /// </summary>
+        static void Resolve(Bounds ba, Bounds bb, Rigidbody ra, Rigidbody rb)
+        {
+            Vector3 aMin = ba.min, aMax = ba.max, bMin = bb.min, bMax = bb.max;
+            int axis = -1;
+            float overlap = float.MaxValue;
+            for (int k = 0; k < 3; k++)
+            {
+                float o = Math.Min(aMax[k], bMax[k]) - Math.Max(aMin[k], bMin[k]);
+                if (o <= 0f) return; // only touching
+                if (o < overlap) { overlap = o; axis = k; }
+            }
+            float dirA = ba.center[axis] >= bb.center[axis] ? 1f : -1f; // way out for a
+
+            bool moveA;
+            if (ra != null && rb != null)
+            {
+                if (axis == 1) moveA = dirA > 0f; // the upper one rests on the lower
+                else moveA = -ra.velocity[axis] * dirA >= rb.velocity[axis] * dirA; // the faster one into the other
+            }
+            else moveA = ra != null;
+
+            Rigidbody mover = moveA ? ra : rb;
+            float sign = moveA ? dirA : -dirA;
+            Vector3 push = Vector3.zero;
+            push[axis] = overlap * sign;
+            mover.transform.position += push;
+
+            Vector3 v = mover.velocity;
+            if (v[axis] * sign < 0f) v[axis] = 0f;
+            if (axis == 1 && sign > 0f && mover.useGravity)
+            {
+                v.x = 0f;
+                v.z = 0f;
+                mover.angularVelocity = Vector3.zero;
+            }
+            mover.velocity = v;
+        }
+
+        static void SendTo(Collider self, Collider other, string message, object arg)
+        {
+            if (!Alive(self) || !Alive(other)) return;
+            GameObject go = self.gameObject;
+            Engine.Send(go, message, arg);
+            Rigidbody body = self.attachedRigidbody;
+            if (body != null && body.gameObject != go && Alive(self) && Alive(other))
+                Engine.Send(body.gameObject, message, arg);
+        }
+
+        static Collision MakeCollision(Collider other, Vector3 relativeVelocity) =>
+            new Collision { collider = other, rigidbody = other.attachedRigidbody, relativeVelocity = relativeVelocity };
+
+        static bool Alive(Collider c) => c != null && c.enabled && c.gameObject != null && c.gameObject.activeInHierarchy;
+
+        static Vector3 VelocityOf(Rigidbody rb) => rb != null && !rb.isKinematic ? rb.velocity : Vector3.zero;
+
+        static long Key(Collider a, Collider b)
+        {
+            int x = a.GetInstanceID(), y = b.GetInstanceID();
+            if (x > y) { int t = x; x = y; y = t; }
+            return ((long)x << 32) | (uint)y;
+        }
+
+        /// <summary>Overlap on every axis; with strict, faces merely in contact do not count.</summary>
+        static bool Touching(Bounds a, Bounds b, float epsilon, bool strict)
+        {
+            Vector3 aMin = a.min, aMax = a.max, bMin = b.min, bMax = b.max;
+            for (int k = 0; k < 3; k++)
+            {
+                float o = Math.Min(aMax[k], bMax[k]) - Math.Max(aMin[k], bMin[k]);
+                if (strict ? o <= 0f : o < -epsilon) return false;
+            }
+            return true;
+        }
+
+        static List<Collider> LiveColliders()
+        {
+            var list = new List<Collider>();
+            foreach (Collider c in Engine.Live<Collider>())
+                if (c != null && c.enabled) list.Add(c);
+            return list;
+        }
+
+        static float SqrDistance(Bounds b, Vector3 p) => (b.ClosestPoint(p) - p).sqrMagnitude;
+
+        // ---- Queries: active scene colliders, triggers included; orientation is ignored (boxes are axis-aligned).
+
+        public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents) => OverlapBox(center, halfExtents, Quaternion.identity);
+
+        public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation)
+        {
+            var box = new Bounds(center, halfExtents * 2f);
+            var hits = new List<Collider>();
+            foreach (Collider c in LiveColliders())
+                if (Touching(c.bounds, box, Epsilon, false)) hits.Add(c);
+            return hits.ToArray();
+        }
+
+        /// <summary>Fills results with up to results.Length colliders and returns how many.</summary>
+        public static int OverlapBoxNonAlloc(Vector3 center, Vector3 halfExtents, Collider[] results, Quaternion orientation)
+        {
+            Collider[] hits = OverlapBox(center, halfExtents, orientation);
+            int n = Math.Min(hits.Length, results.Length);
+            Array.Copy(hits, results, n);
+            return n;
+        }
+
+        public static Collider[] OverlapSphere(Vector3 position, float radius)
+        {
+            var hits = new List<Collider>();
+            foreach (Collider c in LiveColliders())
+                if (SqrDistance(c.bounds, position) <= radius * radius) hits.Add(c);
+            return hits.ToArray();
+        }
+
+        /// <summary>
+        /// Sweeps a sphere from origin along direction; the nearest non-trigger box it reaches within
+        /// maxDistance is the hit (point on the box's surface). Boxes the sphere starts inside are not hit, as in Unity.
+        /// </summary>
+        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
+        {
+            hitInfo = default;
+            Vector3 dir = direction.normalized;
+            if (dir.sqrMagnitude == 0f) return false;
+            bool found = false;
+            foreach (Collider c in LiveColliders())
+            {
+                if (c.isTrigger) continue;
+                Bounds b = c.bounds;
+                if (SqrDistance(b, origin) <= radius * radius) continue;
+                // Conservative advancement: step by the gap, which never passes the first contact.
+                float t = 0f;
+                for (int it = 0; it < 64 && t <= maxDistance; it++)
+                {
+                    Vector3 p = origin + dir * t;
+                    float gap = (float)Math.Sqrt(SqrDistance(b, p)) - radius;
+                    if (gap <= 1e-4f)
+                    {
+                        if (!found || t < hitInfo.distance)
+                        {
+                            Vector3 point = b.ClosestPoint(p);
+                            hitInfo = new RaycastHit { point = point, normal = (p - point).normalized, distance = t, collider = c };
+                            found = true;
+                        }
+                        break;
+                    }
+                    t += gap;
+                }
+            }
+            return found;
+        }
+    }
+}

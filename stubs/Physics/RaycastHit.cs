@@ -1,0 +1,15 @@
+// Stand-in for Unity's UnityEngine.RaycastHit (no Unity here): the result of Physics.SphereCast.
+namespace UnityEngine
+{
+    public struct RaycastHit
+    {
+        /// <summary>Contact point on the surface of the collider hit.</summary>
+        public Vector3 point { get; internal set; }
+        /// <summary>Surface normal at the contact point.</summary>
+        public Vector3 normal { get; internal set; }
+        /// <summary>How far the cast travelled to the contact.</summary>
+        public float distance { get; internal set; }
+        public Collider collider { get; internal set; }
+        public Transform transform => collider != null ? collider.transform : null;
+    }
+}

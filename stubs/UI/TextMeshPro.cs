@@ -1,0 +1,71 @@
+// Stand-in for TextMeshPro's TMPro.TMP_Text and TextMeshProUGUI (no TextMeshPro here): text with auto sizing on a one-line box.
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace TMPro
+{
+    /// <summary>
+    /// With auto sizing the mesh update picks the largest size between fontSizeMin and fontSizeMax at which
+    /// the text fits on one line of <see cref="width"/>, each character taking half the font size.
+    /// </summary>
+    public abstract class TMP_Text : Graphic
+    {
+        /// <summary>Average character advance as a share of the font size.</summary>
+        public const float GlyphWidth = 0.5f;
+
+        [SerializeField] private string m_text = "";
+        [SerializeField] private float m_fontSize = 36f;
+        [SerializeField] private float m_fontSizeMin = 18f;
+        [SerializeField] private float m_fontSizeMax = 72f;
+        [SerializeField] private bool m_enableAutoSizing;
+
+        /// <summary>Stand-in for the width of the label's RectTransform; 0 means no limit.</summary>
+        public float width;
+
+        public virtual string text
+        {
+            get => m_text;
+            set => m_text = value ?? "";
+        }
+
+        /// <summary>The size drawn: with auto sizing, the one the last mesh update fitted.</summary>
+        public float fontSize
+        {
+            get => m_fontSize;
+            set => m_fontSize = value;
+        }
+
+        public float fontSizeMin
+        {
+            get => m_fontSizeMin;
+            set => m_fontSizeMin = value;
+        }
+
+        public float fontSizeMax
+        {
+            get => m_fontSizeMax;
+            set => m_fontSizeMax = value;
+        }
+
+        public bool enableAutoSizing
+        {
+            get => m_enableAutoSizing;
+            set => m_enableAutoSizing = value;
+        }
+
+        /// <summary>Lays the text out now; with auto sizing this sets fontSize to the fitted size.</summary>
+        public virtual void ForceMeshUpdate(bool ignoreActiveState = false, bool forceTextReparsing = false)
+        {
+            if (!m_enableAutoSizing) return;
+
+            float fitted = m_fontSizeMax;
+            if (width > 0f && m_text.Length > 0)
+                fitted = width / (GlyphWidth * m_text.Length);
+
+            m_fontSize = Math.Max(m_fontSizeMin, Math.Min(m_fontSizeMax, fitted));
+        }
+    }
+
+    public class TextMeshProUGUI : TMP_Text { }
+}
