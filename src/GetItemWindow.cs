@@ -34,6 +34,7 @@ public class GetItemWindow : Window
     public override void CloseWindow()
     {
         gameObject.SetActive(false);
+        GameController.instance.uiController.OnGetItemWindowClosed();
     }
 
     void OnOkClick()

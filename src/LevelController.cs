@@ -202,6 +202,7 @@ public class LevelController : MonoBehaviour
     void CreateLevel(LevelConfig config, bool instant)
     {
         startAnimationPlaying = true;
+        instant |= SaveController.instance.HasLevelSave() && !GameController.movieMode;
 
         Vector3 targetPos = Vector3.zero;
         if (!instant)

@@ -12,8 +12,8 @@ public class LevelDataSerializer {
 		foreach (var cube in lp.cubes) {
 			if (cube == null) continue;
 			
-			// Cubes in motion or just fired are left out, so only settled cubes are written.
-			if (cube.flying || cube.moving || cube.justFired) continue;
+			// Cubes in motion, just fired or cleared are left out, so only settled cubes are written.
+			if (cube.flying || cube.moving || cube.justFired || cube.clearing) continue;
 
 			var cd = new CubeData();
 			

@@ -44,12 +44,12 @@ public class UiController : MonoBehaviour
     }
 
     /// <summary>
-    /// GetItemWindow hides itself (close button, or OK once the items are given), so its closing is
-    /// noticed here.
+    /// GetItemWindow calls this whenever it closes (close button, OK once the items are given, or
+    /// CloseAllWindows); only the closing of a shown window raises its event.
     /// </summary>
-    private void Update()
+    public void OnGetItemWindowClosed()
     {
-        if (getItemWindowClosed != null && !getItemWindow.gameObject.activeSelf)
+        if (getItemWindowClosed != null)
         {
             var closed = getItemWindowClosed;
             getItemWindowClosed = null;

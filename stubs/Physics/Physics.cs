@@ -15,7 +15,11 @@ namespace UnityEngine
         static HashSet<long> _contacts = new HashSet<long>();
         static HashSet<long> _triggers = new HashSet<long>();
 
-        static Physics() { Engine.PhysicsStep += Step; }
+        static Physics()
+        {
+            Engine.PhysicsStep += Step;
+            Engine.OnReset += () => { _contacts.Clear(); _triggers.Clear(); };
+        }
 
         /// <summary>Touching this class runs its static constructor, which hooks the step into the frame loop.</summary>
         internal static void EnsureHooked() { }
@@ -40,42 +44,70 @@ namespace UnityEngine
                 rb.transform.position += rb.velocity * dt;
             }
 
-            // 2. Contacts, lower boxes first so stacks settle from the bottom.
+            // 2. Contacts. Candidate pairs come from a sweep along x; they are then handled lower boxes
+            //    first, so stacks settle from the bottom.
             List<Collider> cols = LiveColliders();
-            cols.Sort((p, q) => p.bounds.min.y.CompareTo(q.bounds.min.y));
-            var bodies = new Rigidbody[cols.Count];
-            for (int i = 0; i < cols.Count; i++) bodies[i] = cols[i].attachedRigidbody;
+            int n = cols.Count;
+            var boxes = new Bounds[n];
+            var bodies = new Rigidbody[n];
+            var minX = new float[n];
+            var maxX = new float[n];
+            var order = new int[n];
+            for (int i = 0; i < n; i++)
+            {
+                boxes[i] = cols[i].bounds;
+                bodies[i] = cols[i].attachedRigidbody;
+                minX[i] = boxes[i].min.x;
+                maxX[i] = boxes[i].max.x;
+                order[i] = i;
+            }
+            Array.Sort((float[])minX.Clone(), order);
+
+            var pairs = new List<(int, int, float)>();
+            for (int oi = 0; oi < n; oi++)
+            {
+                int i = order[oi];
+                for (int oj = oi + 1; oj < n && minX[order[oj]] <= maxX[i] + Epsilon; oj++)
+                {
+                    int j = order[oj];
+                    if (bodies[i] is null && bodies[j] is null) continue;
+                    if (!Touching(boxes[i], boxes[j], Epsilon, false)) continue;
+                    if (boxes[i].min.y <= boxes[j].min.y) pairs.Add((i, j, boxes[i].min.y));
+                    else pairs.Add((j, i, boxes[j].min.y));
+                }
+            }
+            pairs.Sort((p, q) => p.Item3.CompareTo(q.Item3));
 
             var contacts = new HashSet<long>();
             var triggers = new HashSet<long>();
             var events = new List<Contact>();
-            for (int i = 0; i < cols.Count; i++)
+            foreach ((int i, int j, float _) in pairs)
             {
-                for (int j = i + 1; j < cols.Count; j++)
+                Collider a = cols[i], b = cols[j];
+                Rigidbody ra = bodies[i], rb = bodies[j];
+                if (ra != null && ReferenceEquals(ra, rb)) continue;
+                Bounds ba = boxes[i], bb = boxes[j];
+
+                if (a.isTrigger || b.isTrigger)
                 {
-                    Collider a = cols[i], b = cols[j];
-                    Rigidbody ra = bodies[i], rb = bodies[j];
-                    if (ra == null && rb == null) continue;
-                    if (ra != null && ReferenceEquals(ra, rb)) continue;
-                    Bounds ba = a.bounds, bb = b.bounds;
-                    long key = Key(a, b);
-
-                    if (a.isTrigger || b.isTrigger)
-                    {
-                        if (!Touching(ba, bb, 0f, true)) continue;
-                        triggers.Add(key);
-                        events.Add(new Contact { a = a, b = b, trigger = true, isNew = !_triggers.Contains(key) });
-                        continue;
-                    }
-
-                    bool dynA = ra != null && !ra.isKinematic, dynB = rb != null && !rb.isKinematic;
-                    if (!dynA && !dynB) continue;
-                    if (!Touching(ba, bb, Epsilon, false)) continue;
-                    contacts.Add(key);
-                    if (!_contacts.Contains(key))
-                        events.Add(new Contact { a = a, b = b, isNew = true, relativeVelocity = VelocityOf(ra) - VelocityOf(rb) });
-                    Resolve(ba, bb, dynA ? ra : null, dynB ? rb : null);
+                    if (!Touching(ba, bb, 0f, true)) continue;
+                    long tkey = Key(a, b);
+                    triggers.Add(tkey);
+                    events.Add(new Contact { a = a, b = b, trigger = true, isNew = !_triggers.Contains(tkey) });
+                    continue;
                 }
+
+                bool dynA = ra != null && !ra.isKinematic, dynB = rb != null && !rb.isKinematic;
+                if (!dynA && !dynB) continue;
+                if (!Touching(ba, bb, Epsilon, false)) continue;
+                long key = Key(a, b);
+                contacts.Add(key);
+                if (!_contacts.Contains(key))
+                    events.Add(new Contact { a = a, b = b, isNew = true, relativeVelocity = VelocityOf(ra) - VelocityOf(rb) });
+                Rigidbody moved = Resolve(ba, bb, dynA ? ra : null, dynB ? rb : null, out Vector3 push);
+                if (moved != null) // keep the cached boxes of the moved body's colliders in step
+                    for (int k = 0; k < n; k++)
+                        if (ReferenceEquals(bodies[k], moved)) boxes[k].center += push;
             }
             _contacts = contacts;
             _triggers = triggers;
@@ -102,15 +134,16 @@ namespace UnityEngine
         /// into it. A body pushed up with gravity on rests: it loses sideways and angular speed (a body
         /// without gravity presses on nothing, so it slides on).
         /// </summary>
-        static void Resolve(Bounds ba, Bounds bb, Rigidbody ra, Rigidbody rb)
+        static Rigidbody Resolve(Bounds ba, Bounds bb, Rigidbody ra, Rigidbody rb, out Vector3 push)
         {
+            push = Vector3.zero;
             Vector3 aMin = ba.min, aMax = ba.max, bMin = bb.min, bMax = bb.max;
             int axis = -1;
             float overlap = float.MaxValue;
             for (int k = 0; k < 3; k++)
             {
                 float o = Math.Min(aMax[k], bMax[k]) - Math.Max(aMin[k], bMin[k]);
-                if (o <= 0f) return; // only touching
+                if (o <= 0f) return null; // only touching
                 if (o < overlap) { overlap = o; axis = k; }
             }
             float dirA = ba.center[axis] >= bb.center[axis] ? 1f : -1f; // way out for a
@@ -125,7 +158,6 @@ namespace UnityEngine
 
             Rigidbody mover = moveA ? ra : rb;
             float sign = moveA ? dirA : -dirA;
-            Vector3 push = Vector3.zero;
             push[axis] = overlap * sign;
             mover.transform.position += push;
 
@@ -138,6 +170,7 @@ namespace UnityEngine
                 mover.angularVelocity = Vector3.zero;
             }
             mover.velocity = v;
+            return mover;
         }
 
         static void SendTo(Collider self, Collider other, string message, object arg)
