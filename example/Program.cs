@@ -20,6 +20,7 @@ while ((line = Console.ReadLine()) != null)
     {
         case "click":
             if (words.Length < 2 || !scene.Click(words[1])) Console.WriteLine("no such button shown");
+            Engine.Frame();
             break;
         case "drag": Engine.Touch(TouchPhase.Moved, new Vector2(number, 0)); Engine.Frame(); break;
         case "release": Engine.Touch(TouchPhase.Ended, Vector2.zero); Engine.Frame(); break;
