@@ -202,7 +202,7 @@ public class LevelController : MonoBehaviour
     void CreateLevel(LevelConfig config, bool instant)
     {
         startAnimationPlaying = true;
-        instant |= SaveController.instance.HasLevelSave() && !GameController.movieMode;
+        bool hasLevelSave = SaveController.instance.HasLevelSave() && !GameController.movieMode;
 
         Vector3 targetPos = Vector3.zero;
         if (!instant)
@@ -217,8 +217,8 @@ public class LevelController : MonoBehaviour
         if (!instant)
         {
             // When not instant, the board starts 15 units away and flies to z = 0; board cubes are
-            // spawned only after the flight ends.
-            levelGO.transform.DOMoveZ(0f, 1f).OnComplete(OnLevelFlyToStart);
+            // spawned only after the flight ends, unless a saved level brings its own.
+            levelGO.transform.DOMoveZ(0f, 1f).OnComplete(hasLevelSave ? null : (TweenCallback)OnLevelFlyToStart);
         }
         levelPrefab.SetLevelConfig(config);
         levelPrefab.SetLevelController(this);
@@ -230,9 +230,9 @@ public class LevelController : MonoBehaviour
         lastDynamiteSpawn = 0;
         lastJokerSpawn = 0;
 
-        // A saved level restores its own cubes, so it skips the fly-in and start animation and
+        // A saved level restores its own cubes, so it skips the config cubes and start animation and
         // creates the player cube at once; a fresh start resets the shot count.
-        if (SaveController.instance.HasLevelSave() && !GameController.movieMode)
+        if (hasLevelSave)
         {
             SaveController.instance.LoadLevel();
             OnStartAnimationFinished();

@@ -554,7 +554,7 @@ public class LevelPrefab: MonoBehaviour
             var template = levelConfig.cubeSet.GetCubeByNumber(cubeData.number).gameObject;
             GameObject go = GameObject.Instantiate(template, this.gameObject.transform);
 
-            go.transform.position = new Vector3(cubeData.x, cubeData.y, cubeData.z);
+            go.transform.localPosition = new Vector3(cubeData.x, cubeData.y, cubeData.z);
             go.transform.rotation = new Quaternion(cubeData.qX, cubeData.qY, cubeData.qZ, cubeData.qW);
 
             var rb = go.GetComponent<Rigidbody>();

@@ -165,8 +165,11 @@ namespace UnityEngine
             if (v[axis] * sign < 0f) v[axis] = 0f;
             if (axis == 1 && sign > 0f && mover.useGravity)
             {
-                v.x = 0f;
-                v.z = 0f;
+                // Friction: a body resting on something slides slower by 0.6 g (Unity's default dynamic friction).
+                float h = Mathf.Sqrt(v.x * v.x + v.z * v.z), slow = 0.6f * -gravity.y * Time.deltaTime;
+                float k = h > slow ? (h - slow) / h : 0f;
+                v.x *= k;
+                v.z *= k;
                 mover.angularVelocity = Vector3.zero;
             }
             mover.velocity = v;
