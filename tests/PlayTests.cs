@@ -191,5 +191,15 @@ public class PlayTests : World
         }
         Assert.Equal(score, scene.LevelController.score);
         Assert.Equal(next, Waiting().number);
+
+        // Play flies the restored board in as it is: no config cubes added, one cube waiting on the launch line.
+        Engine.Run(5f);
+        var settled = Settled();
+        Play();
+        var played = Settled();
+        Assert.Equal(settled.Length, played.Length);
+        for (int i = 0; i < played.Length; i++)
+            Assert.True((settled[i].p - played[i].p).magnitude < 0.05f, $"{settled[i]} {played[i]}");
+        Assert.Equal(-4f, Waiting().transform.position.z, 2);
     }
 }
