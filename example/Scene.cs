@@ -136,7 +136,7 @@ public class Scene
 
     /// <summary>
     /// The board: a 5 x 10 floor (top at y 0, z from -5 to 5) between side walls and a back wall; the launch
-    /// line at z -4 from point2 (x -2) to point1 (x 2) under a "lose" trigger; cubes fly along +z.
+    /// line at z -4 from point2 (x -2) to point1 (x 2), a hair above the floor, under a "lose" trigger; cubes fly along +z.
     /// </summary>
     static LevelPrefab BoardAsset()
     {
@@ -147,8 +147,8 @@ public class Scene
         Box(Child("wall_left", go, new Vector3(-3, 2.5f, 0)), new Vector3(1, 6, 10));
         Box(Child("wall_right", go, new Vector3(3, 2.5f, 0)), new Vector3(1, 6, 10));
         Box(Child("wall_back", go, new Vector3(0, 2.5f, 5.5f)), new Vector3(7, 6, 1));
-        board.point1 = Child("point1", go, new Vector3(2, 0.5f, -4)).transform;
-        board.point2 = Child("point2", go, new Vector3(-2, 0.5f, -4)).transform;
+        board.point1 = Child("point1", go, new Vector3(2, 0.51f, -4)).transform;
+        board.point2 = Child("point2", go, new Vector3(-2, 0.51f, -4)).transform;
         var death = Child("death_area", go, new Vector3(0, 1, -4));
         death.tag = "lose";
         board.deathArea = Box(death, new Vector3(5, 2, 2), true);

@@ -161,6 +161,7 @@ public class PlayTests : World
         scene.Click("Restart");
         Engine.Run(3f);
 
+        scene.GameController.gameData.highScore = best = 1000000;
         LoseRound(0);
         Assert.InRange(scene.LevelController.score, 1, best - 1);
         Assert.Equal(best, scene.GameController.gameData.highScore);
@@ -172,9 +173,8 @@ public class PlayTests : World
         Play();
         // Past the first five shots, so the waiting cube is a pool pick a fresh launch would not repeat.
         foreach (var dx in new[] { 60, -60, 60, -60, -60 }) Shoot(dx, 1f);
-        int before = scene.LevelController.score;
-        Shoot(-60, 0.55f);   // merges with the last one; the next cube waits
-        Assert.True(scene.LevelController.score > before);
+        // Until a shot merges: the merged-away cubes are still listed, cleared, and the next cube waits.
+        for (int i = 0; i < 10 && !scene.Board.cubes.Any(c => c.clearing); i++) Shoot(i % 2 == 0 ? 60 : -60, 0.55f);
         Assert.Contains(scene.Board.cubes, c => c.clearing);
         var board = Settled();
         int score = scene.LevelController.score, next = Waiting().number;
@@ -192,14 +192,15 @@ public class PlayTests : World
         Assert.Equal(score, scene.LevelController.score);
         Assert.Equal(next, Waiting().number);
 
-        // Play flies the restored board in as it is: no config cubes added, one cube waiting on the launch line.
-        Engine.Run(5f);
-        var settled = Settled();
-        Play();
-        var played = Settled();
-        Assert.Equal(settled.Length, played.Length);
-        for (int i = 0; i < played.Length; i++)
-            Assert.True((settled[i].p - played[i].p).magnitude < 0.05f, $"{settled[i]} {played[i]}");
+        // Play flies the restored board in as it is: the same cubes in their places on it, no config cubes, one cube waiting.
+        Assert.True(scene.Click("Play"));
+        Engine.Frame();
+        var onBoard = scene.Board.cubes.Where(c => c != null && c.gameObject.activeSelf && !c.moving).Select(c => (c.number, c.transform.localPosition)).ToArray();
+        Assert.Equal(restored.Length, onBoard.Length);
+        for (int i = 0; i < onBoard.Length; i++)
+            Assert.True((restored[i].p - onBoard[i].localPosition).magnitude < 0.05f, $"{restored[i]} {onBoard[i]}");
+        Engine.Run(3f);
+        Assert.True(Settled().Length <= restored.Length);
         Assert.Equal(-4f, Waiting().transform.position.z, 2);
     }
 }

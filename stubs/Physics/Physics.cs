@@ -101,8 +101,11 @@ namespace UnityEngine
                 if (!dynA && !dynB) continue;
                 if (!Touching(ba, bb, Epsilon, false)) continue;
                 long key = Key(a, b);
+                bool known = _contacts.Contains(key);
+                // A new contact needs real overlap: boxes whose faces only meet (a shot passing its neighbour lane) don't touch.
+                if (!known && !Touching(ba, bb, 0f, true)) continue;
                 contacts.Add(key);
-                if (!_contacts.Contains(key))
+                if (!known)
                     events.Add(new Contact { a = a, b = b, isNew = true, relativeVelocity = VelocityOf(ra) - VelocityOf(rb) });
                 Rigidbody moved = Resolve(ba, bb, dynA ? ra : null, dynB ? rb : null, out Vector3 push);
                 if (moved != null) // keep the cached boxes of the moved body's colliders in step
@@ -131,8 +134,8 @@ namespace UnityEngine
 
         /// <summary>
         /// Pushes the moving body out of the other along the axis of least overlap and stops its motion
-        /// into it. A body pushed up with gravity on rests: it loses sideways and angular speed (a body
-        /// without gravity presses on nothing, so it slides on).
+        /// into it. A body pushed up with gravity on rests: friction slows its sideways speed and it loses
+        /// its angular speed (a body without gravity presses on nothing, so it slides on).
         /// </summary>
         static Rigidbody Resolve(Bounds ba, Bounds bb, Rigidbody ra, Rigidbody rb, out Vector3 push)
         {
