@@ -154,28 +154,20 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
-        public static Tweener DOMoveY(this Transform target, float endValue, float duration, bool snapping = false)
-        {
-            float from = 0f;
-            return DOTween.To(target, duration,
-                () => from = target.position.y,
-                p =>
-                {
-                    var pos = target.position;
-                    pos.y = Snap(from + (endValue - from) * p, snapping);
-                    target.position = pos;
-                });
-        }
+        public static Tweener DOMoveY(this Transform target, float endValue, float duration, bool snapping = false) => DOMoveAxis(target, 1, endValue, duration, snapping);
 
-        public static Tweener DOMoveZ(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOMoveZ(this Transform target, float endValue, float duration, bool snapping = false) => DOMoveAxis(target, 2, endValue, duration, snapping);
+
+        /// <summary>Moves the world position along one axis (1 = y, 2 = z); the other axes stay free.</summary>
+        static Tweener DOMoveAxis(Transform target, int axis, float endValue, float duration, bool snapping)
         {
             float from = 0f;
             return DOTween.To(target, duration,
-                () => from = target.position.z,
+                () => from = target.position[axis],
                 p =>
                 {
                     var pos = target.position;
-                    pos.z = Snap(from + (endValue - from) * p, snapping);
+                    pos[axis] = Snap(from + (endValue - from) * p, snapping);
                     target.position = pos;
                 });
         }
