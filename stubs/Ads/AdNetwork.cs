@@ -5,8 +5,6 @@ namespace Ads
 {
     public static class AdNetwork
     {
-        public static bool IsReady(string placement) => true;
-
         public static void ShowRewarded(string placement, Action<bool> onFinished)
         {
             Console.WriteLine("[ad] rewarded " + placement);

@@ -23,7 +23,6 @@ namespace UnityEngine
 
         public bool isPlaying { get; private set; }
 
-        public int particleCount => particles.Length;
 
         public void Play()
         {

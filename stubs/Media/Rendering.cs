@@ -34,52 +34,9 @@ namespace UnityEngine
         public Sprite() { }
     }
 
-    public struct GradientColorKey
-    {
-        public Color color;
-        public float time;
-
-        public GradientColorKey(Color col, float time)
-        {
-            color = col;
-            this.time = time;
-        }
-    }
-
-    public struct GradientAlphaKey
-    {
-        public float alpha;
-        public float time;
-
-        public GradientAlphaKey(float alpha, float time)
-        {
-            this.alpha = alpha;
-            this.time = time;
-        }
-    }
-
-    /// <summary>Color keys and alpha keys over 0..1; a new gradient is plain white.</summary>
+    /// <summary>A colour gradient asset: opaque data here, only handed on.</summary>
     [Serializable]
-    public class Gradient
-    {
-        public GradientColorKey[] colorKeys =
-        {
-            new GradientColorKey(Color.white, 0f),
-            new GradientColorKey(Color.white, 1f)
-        };
-
-        public GradientAlphaKey[] alphaKeys =
-        {
-            new GradientAlphaKey(1f, 0f),
-            new GradientAlphaKey(1f, 1f)
-        };
-
-        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
-        {
-            this.colorKeys = colorKeys;
-            this.alphaKeys = alphaKeys;
-        }
-    }
+    public class Gradient { }
 
     public static class RenderSettings
     {

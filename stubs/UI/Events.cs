@@ -35,7 +35,6 @@ namespace UnityEngine.Events
 
         protected Delegate[] Calls() => Listeners.ToArray();
 
-        public void RemoveAllListeners() => Listeners.Clear();
     }
 
     [Serializable]

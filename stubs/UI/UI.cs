@@ -45,18 +45,11 @@ namespace UnityEngine.UI
         public class ButtonClickedEvent : UnityEvent { }
 
         [SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-        [SerializeField] private bool m_Interactable = true;
 
         public ButtonClickedEvent onClick
         {
             get => m_OnClick;
             set => m_OnClick = value;
-        }
-
-        public bool interactable
-        {
-            get => m_Interactable;
-            set => m_Interactable = value;
         }
     }
 }

@@ -37,8 +37,6 @@ namespace UnityEngine
 
         public static void Destroy(Object o) => Engine.Destroy(o, 0f);
         public static void Destroy(Object o, float t) => Engine.Destroy(o, t);
-        public static void DestroyImmediate(Object o) => Engine.DestroyNow(o);
-        public static void DontDestroyOnLoad(Object o) { }
 
         public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null, false, default, default);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, parent, false, default, default);
@@ -165,7 +163,6 @@ namespace UnityEngine
                 if (awoken && go.live) Engine.Call(this, value ? "OnEnable" : "OnDisable");
             }
         }
-        public bool isActiveAndEnabled => isEnabled && go.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -173,7 +170,6 @@ namespace UnityEngine
         public void Invoke(string methodName, float time) => Engine.timers.Add(new Engine.Timer { target = this, method = methodName, due = Time.time + time, order = Engine.timerOrder++ });
         public void CancelInvoke(string methodName) => Engine.timers.RemoveAll(t => t.target == this && t.method == methodName);
         public void CancelInvoke() => Engine.timers.RemoveAll(t => t.target == this);
-        public bool IsInvoking(string methodName) => Engine.timers.Any(t => t.target == this && t.method == methodName);
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -182,9 +178,6 @@ namespace UnityEngine
             Engine.StepCoroutine(c);
             return c;
         }
-        public void StopCoroutine(Coroutine c) => Engine.coroutines.Remove(c);
-        public void StopAllCoroutines() => Engine.coroutines.RemoveAll(c => c.owner == this);
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class Coroutine

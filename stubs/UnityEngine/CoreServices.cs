@@ -13,7 +13,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup => unscaledTime;
         public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; private set; }
 
         internal static void Advance(float dt)
@@ -36,7 +35,6 @@ namespace UnityEngine
     public static class Application
     {
         public static int targetFrameRate { get; set; }
-        public static bool isEditor => false;
 
         /// <summary>The folder GAME_DATA_PATH names, else the user's local application data folder.</summary>
         public static string persistentDataPath
@@ -60,12 +58,8 @@ namespace UnityEngine
         static readonly Dictionary<string, object> values = new Dictionary<string, object>();
         public static void SetInt(string key, int value) => values[key] = value;
         public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-        public static void SetFloat(string key, float value) => values[key] = value;
-        public static float GetFloat(string key, float defaultValue = 0f) => values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
         public static void SetString(string key, string value) => values[key] = value;
         public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
-        public static bool HasKey(string key) => values.ContainsKey(key);
-        public static void DeleteKey(string key) => values.Remove(key);
         public static void Save() { }
     }
 
@@ -73,7 +67,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public TouchPhase phase { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
@@ -95,7 +88,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);
-        public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
         public static void LogError(object message) => Console.WriteLine("Error: " + message);
         public static void LogException(Exception e) => Console.WriteLine("Exception: " + e);
     }

@@ -70,8 +70,6 @@ namespace UnityEngine
         public Vector3 right => rotation * Vector3.right;
 
         public Transform root => parentTransform == null ? this : parentTransform.root;
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
         public Transform Find(string n) => children.Find(c => c.name == n);
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
     }
