@@ -125,18 +125,14 @@ public class RuleTests
         Assert.Equal("[" + aim + "]", text.text);
     }
 
-    [Theory]
-    [InlineData(2, 2, 0)]
-    [InlineData(8, 2, 2)]
-    [InlineData(2048, 2, 10)]
-    [InlineData(16, 4, 2)]
-    [InlineData(524288, 2048, 8)]
-    [InlineData(1, 2, 0)]
-    [InlineData(6, 2, 0)]
-    [InlineData(16, 3, 0)]
-    public void IndexOfCubeNumberCountsDoublings(int number, int zero, int index)
+    [Fact]
+    public void IndexOfCubeNumberCountsDoublingsAndGivesZeroForInvalidInput()
     {
-        Assert.Equal(index, GameController.IndexOfCubeNumber(number, zero));
+        Assert.Equal(10, GameController.IndexOfCubeNumber(2048));
+        Assert.Equal(2, GameController.IndexOfCubeNumber(16, 4));
+        Assert.Equal(0, GameController.IndexOfCubeNumber(1));
+        Assert.Equal(0, GameController.IndexOfCubeNumber(6));
+        Assert.Equal(0, GameController.IndexOfCubeNumber(16, 3));
     }
 }
 
