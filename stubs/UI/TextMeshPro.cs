@@ -14,11 +14,7 @@ namespace TMPro
         /// <summary>Average character advance as a share of the font size.</summary>
         public const float GlyphWidth = 0.5f;
 
-        [SerializeField] private string m_text = "";
-        [SerializeField] private float m_fontSize = 36f;
-        [SerializeField] private float m_fontSizeMin = 18f;
-        [SerializeField] private float m_fontSizeMax = 72f;
-        [SerializeField] private bool m_enableAutoSizing;
+        private string m_text = "";
 
         /// <summary>Stand-in for the width of the label's RectTransform; 0 means no limit.</summary>
         public float width;
@@ -30,40 +26,21 @@ namespace TMPro
         }
 
         /// <summary>The size drawn: with auto sizing, the one the last mesh update fitted.</summary>
-        public float fontSize
-        {
-            get => m_fontSize;
-            set => m_fontSize = value;
-        }
-
-        public float fontSizeMin
-        {
-            get => m_fontSizeMin;
-            set => m_fontSizeMin = value;
-        }
-
-        public float fontSizeMax
-        {
-            get => m_fontSizeMax;
-            set => m_fontSizeMax = value;
-        }
-
-        public bool enableAutoSizing
-        {
-            get => m_enableAutoSizing;
-            set => m_enableAutoSizing = value;
-        }
+        public float fontSize { get; set; } = 36f;
+        public float fontSizeMin { get; set; } = 18f;
+        public float fontSizeMax { get; set; } = 72f;
+        public bool enableAutoSizing { get; set; }
 
         /// <summary>Lays the text out now; with auto sizing this sets fontSize to the fitted size.</summary>
         public virtual void ForceMeshUpdate(bool ignoreActiveState = false, bool forceTextReparsing = false)
         {
-            if (!m_enableAutoSizing) return;
+            if (!enableAutoSizing) return;
 
-            float fitted = m_fontSizeMax;
+            float fitted = fontSizeMax;
             if (width > 0f && m_text.Length > 0)
                 fitted = width / (GlyphWidth * m_text.Length);
 
-            m_fontSize = Math.Max(m_fontSizeMin, Math.Min(m_fontSizeMax, fitted));
+            fontSize = Math.Max(fontSizeMin, Math.Min(fontSizeMax, fitted));
         }
     }
 
