@@ -6,9 +6,8 @@ namespace UnityEngine
     /// <summary>A sound asset: only its name and length matter here.</summary>
     public sealed class AudioClip : Object
     {
-        public int samples { get; private set; }
-        public int channels { get; private set; }
-        public int frequency { get; private set; }
+        private int samples;
+        private int frequency;
 
         /// <summary>Seconds: samples per channel over frequency.</summary>
         public float length => frequency > 0 ? (float)samples / frequency : 0f;
@@ -16,13 +15,8 @@ namespace UnityEngine
         private AudioClip() { }
 
         /// <summary>A blank clip of <paramref name="lengthSamples"/> samples per channel.</summary>
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-        {
-            if (lengthSamples < 0) throw new ArgumentException("lengthSamples must not be negative");
-            if (channels <= 0) throw new ArgumentException("channels must be positive");
-            if (frequency <= 0) throw new ArgumentException("frequency must be positive");
-            return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
-        }
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
+            new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
     }
 
     /// <summary>
@@ -35,7 +29,6 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool mute;
 
         private bool playing;
         private float endTime;

@@ -3,21 +3,14 @@ using UnityEngine;
 
 namespace MF
 {
-    public enum GradientType { Vertical, Horizontal }
+    public enum GradientType { Vertical }
 
-    /// <summary>Gradient and GradientType are what to show; SetDirty rebuilds the background, so only then does it show them.</summary>
+    /// <summary>Gradient and GradientType are what to show; SetDirty rebuilds the background, which nothing draws here.</summary>
     public class GradientBackground : MonoBehaviour
     {
         public Gradient Gradient = new Gradient();
         public GradientType GradientType = GradientType.Vertical;
 
-        public Gradient shownGradient { get; private set; }
-        public GradientType shownType { get; private set; }
-
-        public void SetDirty()
-        {
-            shownGradient = Gradient;
-            shownType = GradientType;
-        }
+        public void SetDirty() { }
     }
 }

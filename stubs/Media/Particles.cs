@@ -21,19 +21,6 @@ namespace UnityEngine
         private Particle[] particles = new Particle[0];
         private readonly Dictionary<GameObject, List<ParticleCollisionEvent>> collisions = new Dictionary<GameObject, List<ParticleCollisionEvent>>();
 
-        public bool isPlaying { get; private set; }
-
-
-        public void Play()
-        {
-            isPlaying = true;
-        }
-
-        public void Stop()
-        {
-            isPlaying = false;
-        }
-
         /// <summary>Replaces the live particles with the first <paramref name="size"/> of <paramref name="particles"/>.</summary>
         public void SetParticles(Particle[] particles, int size)
         {

@@ -8,31 +8,19 @@ namespace UnityEngine
         public bool enabled = true;
     }
 
-    /// <summary>The trail a moving object leaves. No trail points are kept here, so Clear has nothing to drop.</summary>
-    public class TrailRenderer : Renderer
-    {
-        public void Clear() { }
-    }
+    /// <summary>The trail a moving object leaves; nothing is drawn here.</summary>
+    public class TrailRenderer : Renderer { }
 
-    public class Mesh : Object
-    {
-        public Mesh() { }
-    }
+    public class Mesh : Object { }
 
     public class MeshFilter : Component
     {
         public Mesh mesh;
     }
 
-    public class Material : Object
-    {
-        public Material() { }
-    }
+    public class Material : Object { }
 
-    public class Sprite : Object
-    {
-        public Sprite() { }
-    }
+    public class Sprite : Object { }
 
     /// <summary>A colour gradient asset: opaque data here, only handed on.</summary>
     [Serializable]

@@ -3,19 +3,10 @@ using System;
 
 namespace MoreMountains.NiceVibrations
 {
-    public enum HapticTypes
-    {
-        Selection, Success, Warning, Failure,
-        LightImpact, MediumImpact, HeavyImpact, RigidImpact, SoftImpact,
-        None
-    }
+    public enum HapticTypes { LightImpact, MediumImpact }
 
     public static class MMVibrationManager
     {
-        public static void Haptic(HapticTypes type)
-        {
-            if (type == HapticTypes.None) return;
-            Console.WriteLine("[vibration] " + type);
-        }
+        public static void Haptic(HapticTypes type) => Console.WriteLine("[vibration] " + type);
     }
 }

@@ -10,8 +10,6 @@ namespace UnityEngine
 
         public Bounds(Vector3 center, Vector3 size) { this.center = center; _extents = size * 0.5f; }
 
-        public Vector3 size { get => _extents * 2f; set => _extents = value * 0.5f; }
-        public Vector3 extents { get => _extents; set => _extents = value; }
         public Vector3 min { get => center - _extents; }
         public Vector3 max { get => center + _extents; }
 
@@ -22,19 +20,11 @@ namespace UnityEngine
             return a0.x <= b1.x && a1.x >= b0.x && a0.y <= b1.y && a1.y >= b0.y && a0.z <= b1.z && a1.z >= b0.z;
         }
 
-        public bool Contains(Vector3 point)
-        {
-            Vector3 a0 = min, a1 = max;
-            return point.x >= a0.x && point.x <= a1.x && point.y >= a0.y && point.y <= a1.y && point.z >= a0.z && point.z <= a1.z;
-        }
-
         /// <summary>The point of the box nearest to point (point itself when inside).</summary>
         public Vector3 ClosestPoint(Vector3 point)
         {
             Vector3 a0 = min, a1 = max;
             return new Vector3(Math.Clamp(point.x, a0.x, a1.x), Math.Clamp(point.y, a0.y, a1.y), Math.Clamp(point.z, a0.z, a1.z));
         }
-
-        public override string ToString() => $"Center: {center}, Extents: {_extents}";
     }
 }

@@ -3,10 +3,7 @@ namespace UnityEngine
 {
     public class Collider : Component
     {
-        public bool enabled = true;
         public bool isTrigger;
-
-        public Collider() { Physics.EnsureHooked(); }
 
         /// <summary>World-space axis-aligned box; the base collider is a point at the transform.</summary>
         public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);

@@ -21,14 +21,10 @@ namespace UnityEngine
             Engine.OnReset += () => { _contacts.Clear(); _triggers.Clear(); };
         }
 
-        /// <summary>Touching this class runs its static constructor, which hooks the step into the frame loop.</summary>
-        internal static void EnsureHooked() { }
-
         struct Contact
         {
             public Collider a, b;
             public bool trigger, isNew;
-            public Vector3 relativeVelocity; // a's body minus b's
         }
 
         static void Step()
@@ -106,7 +102,7 @@ namespace UnityEngine
                 if (!known && !Touching(ba, bb, 0f, true)) continue;
                 contacts.Add(key);
                 if (!known)
-                    events.Add(new Contact { a = a, b = b, isNew = true, relativeVelocity = VelocityOf(ra) - VelocityOf(rb) });
+                    events.Add(new Contact { a = a, b = b, isNew = true });
                 Rigidbody moved = Resolve(ba, bb, dynA ? ra : null, dynB ? rb : null, out Vector3 push);
                 if (moved != null) // keep the cached boxes of the moved body's colliders in step
                     for (int k = 0; k < n; k++)
@@ -126,8 +122,8 @@ namespace UnityEngine
                 }
                 else
                 {
-                    SendTo(c.a, c.b, "OnCollisionEnter", MakeCollision(c.b, c.relativeVelocity));
-                    SendTo(c.b, c.a, "OnCollisionEnter", MakeCollision(c.a, -c.relativeVelocity));
+                    SendTo(c.a, c.b, "OnCollisionEnter", MakeCollision(c.b));
+                    SendTo(c.b, c.a, "OnCollisionEnter", MakeCollision(c.a));
                 }
             }
         }
@@ -189,16 +185,15 @@ namespace UnityEngine
                 Engine.Send(body.gameObject, message, arg);
         }
 
-        static Collision MakeCollision(Collider other, Vector3 relativeVelocity) =>
-            new Collision { collider = other, rigidbody = other.attachedRigidbody, relativeVelocity = relativeVelocity };
+        /// <summary>The other side's body object: its Rigidbody's, else its collider's.</summary>
+        static Collision MakeCollision(Collider other) =>
+            new Collision { gameObject = other.attachedRigidbody != null ? other.attachedRigidbody.gameObject : other.gameObject };
 
-        static bool Alive(Collider c) => c != null && c.enabled && c.gameObject != null && c.gameObject.activeInHierarchy;
-
-        static Vector3 VelocityOf(Rigidbody rb) => rb != null && !rb.isKinematic ? rb.velocity : Vector3.zero;
+        static bool Alive(Collider c) => c != null && c.gameObject != null && c.gameObject.activeInHierarchy;
 
         static long Key(Collider a, Collider b)
         {
-            int x = a.GetInstanceID(), y = b.GetInstanceID();
+            int x = a.instanceId, y = b.instanceId;
             if (x > y) { int t = x; x = y; y = t; }
             return ((long)x << 32) | (uint)y;
         }
@@ -219,15 +214,13 @@ namespace UnityEngine
         {
             var list = new List<Collider>();
             foreach (Collider c in Engine.Live<Collider>())
-                if (c != null && c.enabled) list.Add(c);
+                if (c != null) list.Add(c);
             return list;
         }
 
         static float SqrDistance(Bounds b, Vector3 p) => (b.ClosestPoint(p) - p).sqrMagnitude;
 
         // ---- Queries: active scene colliders, triggers included; orientation is ignored (boxes are axis-aligned).
-
-        public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents) => OverlapBox(center, halfExtents, Quaternion.identity);
 
         public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation)
         {
@@ -281,7 +274,7 @@ namespace UnityEngine
                         if (!found || t < hitInfo.distance)
                         {
                             Vector3 point = b.ClosestPoint(p);
-                            hitInfo = new RaycastHit { point = point, normal = (p - point).normalized, distance = t, collider = c };
+                            hitInfo = new RaycastHit { point = point, distance = t };
                             found = true;
                         }
                         break;

@@ -5,11 +5,7 @@ namespace UnityEngine
     {
         /// <summary>Contact point on the surface of the collider hit.</summary>
         public Vector3 point { get; internal set; }
-        /// <summary>Surface normal at the contact point.</summary>
-        public Vector3 normal { get; internal set; }
         /// <summary>How far the cast travelled to the contact.</summary>
         public float distance { get; internal set; }
-        public Collider collider { get; internal set; }
-        public Transform transform => collider != null ? collider.transform : null;
     }
 }

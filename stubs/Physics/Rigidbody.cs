@@ -17,8 +17,6 @@ namespace UnityEngine
         public Vector3 angularVelocity;
         public bool useGravity = true;
 
-        public Rigidbody() { Physics.EnsureHooked(); }
-
         public float mass { get => _mass; set => _mass = Math.Max(value, 1e-7f); }
 
         /// <summary>A kinematic body is not moved by the step and loses its velocity when it becomes kinematic.</summary>

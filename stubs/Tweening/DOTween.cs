@@ -105,9 +105,7 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T SetLoops<T>(this T t, int loops) where T : Tween => SetLoops(t, loops, t.loopType);
-
-        /// <summary>-1 repeats forever; 0 counts as 1. No effect once the tween has started.</summary>
+        /// <summary>-1 repeats forever; 0 counts as 1. No effect once the tween has started. Loops always restart.</summary>
         public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween
         {
             if (t.started) return t;
@@ -115,26 +113,7 @@ namespace DG.Tweening
             if (loops < -1) loops = -1;
             if (t.sequenceParent != null && loops < 0) loops = 1;
             t.loops = loops;
-            t.loopType = loopType;
             return t;
-        }
-
-        public static Sequence Append(this Sequence s, Tween t)
-        {
-            s.AppendTween(t);
-            return s;
-        }
-
-        public static Sequence AppendInterval(this Sequence s, float interval)
-        {
-            s.AppendTime(interval);
-            return s;
-        }
-
-        public static Sequence PrependInterval(this Sequence s, float interval)
-        {
-            s.PrependTime(interval);
-            return s;
         }
     }
 
@@ -154,12 +133,12 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
-        public static Tweener DOMoveY(this Transform target, float endValue, float duration, bool snapping = false) => DOMoveAxis(target, 1, endValue, duration, snapping);
+        public static Tweener DOMoveY(this Transform target, float endValue, float duration) => DOMoveAxis(target, 1, endValue, duration);
 
-        public static Tweener DOMoveZ(this Transform target, float endValue, float duration, bool snapping = false) => DOMoveAxis(target, 2, endValue, duration, snapping);
+        public static Tweener DOMoveZ(this Transform target, float endValue, float duration) => DOMoveAxis(target, 2, endValue, duration);
 
         /// <summary>Moves the world position along one axis (1 = y, 2 = z); the other axes stay free.</summary>
-        static Tweener DOMoveAxis(Transform target, int axis, float endValue, float duration, bool snapping)
+        static Tweener DOMoveAxis(Transform target, int axis, float endValue, float duration)
         {
             float from = 0f;
             return DOTween.To(target, duration,
@@ -167,7 +146,7 @@ namespace DG.Tweening
                 p =>
                 {
                     var pos = target.position;
-                    pos[axis] = Snap(from + (endValue - from) * p, snapping);
+                    pos[axis] = from + (endValue - from) * p;
                     target.position = pos;
                 });
         }
@@ -208,9 +187,8 @@ namespace DG.Tweening
         /// Moves to <paramref name="endValue"/> in a straight line while hopping <paramref name="numJumps"/> times,
         /// each hop <paramref name="jumpPower"/> high. A sequence whose target is the transform, as in DOTween.
         /// </summary>
-        public static Sequence DOJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration, bool snapping = false)
+        public static Sequence DOJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration)
         {
-            if (numJumps < 1) numJumps = 1;
             Vector3 from = Vector3.zero;
             var hop = DOTween.To(target, duration,
                 () => from = target.position,
@@ -221,7 +199,6 @@ namespace DG.Tweening
                     h -= (float)Math.Floor(h);
                     if (p >= 1f) h = 0f;
                     pos.y += jumpPower * 4f * h * (1f - h);
-                    if (snapping) pos = new Vector3(Snap(pos.x, true), Snap(pos.y, true), Snap(pos.z, true));
                     target.position = pos;
                 });
             hop.ease = Ease.Linear;
@@ -241,7 +218,7 @@ namespace DG.Tweening
         }
 
         /// <summary>Jumps the tweens of this target to their end values and calls their onComplete. Returns how many completed.</summary>
-        public static int DOComplete(this Component target, bool withCallbacks = false)
+        public static int DOComplete(this Component target)
         {
             int count = 0;
             foreach (var t in DOTween.OfTarget(target))
@@ -258,7 +235,5 @@ namespace DG.Tweening
             if (d < -180f) d += 360f;
             return d;
         }
-
-        private static float Snap(float value, bool snapping) => snapping ? (float)Math.Round(value) : value;
     }
 }

@@ -6,18 +6,9 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease
-    {
-        Unset, Linear,
-        InSine, OutSine, InOutSine,
-        InQuad, OutQuad, InOutQuad,
-        InCubic, OutCubic, InOutCubic,
-        InCirc, OutCirc, InOutCirc,
-        InBack, OutBack, InOutBack,
-        InBounce, OutBounce, InOutBounce
-    }
+    public enum Ease { Linear, OutQuad, InCirc, OutBack, OutBounce }
 
-    public enum LoopType { Restart, Yoyo, Incremental }
+    public enum LoopType { Restart }
 
     public enum RotateMode { Fast, FastBeyond360 }
 
@@ -32,7 +23,6 @@ namespace DG.Tweening
 
         internal float duration;                 // one loop, in seconds
         internal int loops = 1;                  // -1: forever
-        internal LoopType loopType = LoopType.Restart;
         internal Ease ease = Ease.OutQuad;
         internal float position;                 // seconds played, all loops together
         internal bool started;                   // start values captured
@@ -51,8 +41,8 @@ namespace DG.Tweening
         /// <summary>Captures the start values, at the moment the tween first plays.</summary>
         internal abstract void Startup();
 
-        /// <summary>Shows the point <paramref name="fraction"/> (0..1) of loop number <paramref name="loop"/>. False: a target is gone.</summary>
-        internal abstract bool Render(float fraction, int loop);
+        /// <summary>Shows the point <paramref name="fraction"/> (0..1) of the current loop. False: a target is gone.</summary>
+        internal abstract bool Render(float fraction);
 
         /// <summary>
         /// Moves the tween to <paramref name="time"/> seconds (at most its end) and marks it completed there.
@@ -73,25 +63,14 @@ namespace DG.Tweening
             if (atEnd) time = full;
             position = time;
 
-            int loop;
-            float fraction;
-            if (atEnd)
+            float fraction = 1f;
+            if (!atEnd && duration > 0f)
             {
-                loop = loops - 1;
-                fraction = 1f;
-            }
-            else if (duration <= 0f)
-            {
-                loop = 0;
-                fraction = 1f;
-            }
-            else
-            {
-                loop = (int)(time / duration);
+                int loop = (int)(time / duration);
                 fraction = (time - loop * duration) / duration;
             }
 
-            if (!Render(fraction, loop)) return false;
+            if (!Render(fraction)) return false;
 
             if (atEnd && !completed)
             {
@@ -100,20 +79,13 @@ namespace DG.Tweening
             }
             return true;
         }
-
-        /// <summary>Back to the start of a new loop of the parent sequence; start values are kept.</summary>
-        internal virtual void Rewind()
-        {
-            position = 0f;
-            completed = false;
-        }
     }
 
     /// <summary>A tween of one value: the shortcut captures its start and sets it from an eased progress.</summary>
     public class Tweener : Tween
     {
         private readonly Action startup;
-        private readonly Action<float> setter;   // progress: 0 = start value, 1 = end value (more with incremental loops)
+        private readonly Action<float> setter;   // progress: 0 = start value, 1 = end value
 
         internal Tweener(object target, float duration, Action startup, Action<float> setter)
         {
@@ -125,13 +97,9 @@ namespace DG.Tweening
 
         internal override void Startup() => startup?.Invoke();
 
-        internal override bool Render(float fraction, int loop)
+        internal override bool Render(float fraction)
         {
-            float f = fraction;
-            if (loopType == LoopType.Yoyo && loop % 2 == 1) f = 1f - f;
-            float progress = Eases.Evaluate(ease, f);
-            if (loopType == LoopType.Incremental) progress += loop;
-            setter(progress);
+            setter(Eases.Evaluate(ease, fraction));
             return true;
         }
     }
@@ -146,29 +114,26 @@ namespace DG.Tweening
         }
 
         private readonly List<Item> items = new List<Item>();
-        private int renderedLoop;
 
-        internal Sequence()
-        {
-            ease = Ease.Linear;
-        }
-
-        internal void AppendTween(Tween t)
+        public Sequence Append(Tween t)
         {
             Adopt(t);
             items.Add(new Item { start = duration, tween = t });
             duration += t.FullDuration;
+            return this;
         }
 
-        internal void AppendTime(float interval)
+        public Sequence AppendInterval(float interval)
         {
             duration += interval;
+            return this;
         }
 
-        internal void PrependTime(float interval)
+        public Sequence PrependInterval(float interval)
         {
             foreach (var item in items) item.start += interval;
             duration += interval;
+            return this;
         }
 
         private void Adopt(Tween t)
@@ -182,27 +147,9 @@ namespace DG.Tweening
 
         internal override void Startup() { }
 
-        internal override bool Render(float fraction, int loop)
+        internal override bool Render(float fraction)
         {
-            if (loop != renderedLoop)
-            {
-                // Finish what is left of the earlier loop, then start the children again.
-                if (!RenderTime(duration)) return false;
-                foreach (var item in items) item.tween.Rewind();
-                renderedLoop = loop;
-            }
-            return RenderTime(fraction * duration);
-        }
-
-        internal override void Rewind()
-        {
-            base.Rewind();
-            renderedLoop = 0;
-            foreach (var item in items) item.tween.Rewind();
-        }
-
-        private bool RenderTime(float time)
-        {
+            float time = fraction * duration;
             foreach (var item in items)
             {
                 if (item.tween.completed || time < item.start - TimeEpsilon) continue;
@@ -221,34 +168,10 @@ namespace DG.Tweening
         {
             switch (ease)
             {
-                case Ease.InSine: return 1f - (float)Math.Cos(t * Math.PI / 2);
-                case Ease.OutSine: return (float)Math.Sin(t * Math.PI / 2);
-                case Ease.InOutSine: return -0.5f * ((float)Math.Cos(Math.PI * t) - 1f);
-                case Ease.InQuad: return t * t;
-                case Ease.Unset:
                 case Ease.OutQuad: return -t * (t - 2f);
-                case Ease.InOutQuad: return t < 0.5f ? 2f * t * t : -1f + (4f - 2f * t) * t;
-                case Ease.InCubic: return t * t * t;
-                case Ease.OutCubic: { float u = t - 1f; return u * u * u + 1f; }
-                case Ease.InOutCubic: return t < 0.5f ? 4f * t * t * t : 1f + 4f * (t - 1f) * (t - 1f) * (t - 1f);
                 case Ease.InCirc: return 1f - (float)Math.Sqrt(1f - t * t);
-                case Ease.OutCirc: { float u = t - 1f; return (float)Math.Sqrt(1f - u * u); }
-                case Ease.InOutCirc:
-                    return t < 0.5f
-                        ? 0.5f * (1f - (float)Math.Sqrt(1f - 4f * t * t))
-                        : 0.5f * ((float)Math.Sqrt(1f - (2f * t - 2f) * (2f * t - 2f)) + 1f);
-                case Ease.InBack: return t * t * ((BackOvershoot + 1f) * t - BackOvershoot);
                 case Ease.OutBack: { float u = t - 1f; return u * u * ((BackOvershoot + 1f) * u + BackOvershoot) + 1f; }
-                case Ease.InOutBack:
-                {
-                    float s = BackOvershoot * 1.525f;
-                    if (t < 0.5f) { float u = 2f * t; return 0.5f * (u * u * ((s + 1f) * u - s)); }
-                    float v = 2f * t - 2f;
-                    return 0.5f * (v * v * ((s + 1f) * v + s) + 2f);
-                }
-                case Ease.InBounce: return 1f - OutBounce(1f - t);
                 case Ease.OutBounce: return OutBounce(t);
-                case Ease.InOutBounce: return t < 0.5f ? 0.5f * (1f - OutBounce(1f - 2f * t)) : 0.5f * OutBounce(2f * t - 1f) + 0.5f;
                 default: return t;   // Linear
             }
         }

@@ -9,7 +9,7 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     /// <summary>
-    /// Listeners in the order they were added. Invoke calls a snapshot, so listeners added or removed
+    /// Listeners in the order they were added. Invoke calls a snapshot, so listeners added
     /// while it runs take effect from the next Invoke, as in Unity.
     /// </summary>
     [Serializable]
@@ -26,22 +26,13 @@ namespace UnityEngine.Events
             Listeners.Add(call);
         }
 
-        /// <summary>Removes every listener equal to <paramref name="call"/> (same method on the same target).</summary>
-        protected void RemoveCall(Delegate call)
-        {
-            if (call == null) return;
-            Listeners.RemoveAll(d => d.Equals(call));
-        }
-
         protected Delegate[] Calls() => Listeners.ToArray();
-
     }
 
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => AddCall(call);
-        public void RemoveListener(UnityAction call) => RemoveCall(call);
 
         public void Invoke()
         {
@@ -53,7 +44,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0> call) => RemoveCall(call);
 
         public void Invoke(T0 arg0)
         {
@@ -65,7 +55,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0, T1> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => RemoveCall(call);
 
         public void Invoke(T0 arg0, T1 arg1)
         {

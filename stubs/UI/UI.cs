@@ -7,35 +7,17 @@ namespace UnityEngine.UI
     /// <summary>Something drawn on the canvas, tinted by <see cref="color"/>; hidden while disabled.</summary>
     public abstract class Graphic : MonoBehaviour
     {
-        [SerializeField] private Color m_Color = Color.white;
-
-        public virtual Color color
-        {
-            get => m_Color;
-            set => m_Color = value;
-        }
+        public Color color { get; set; } = Color.white;
     }
 
     public class Text : Graphic
     {
-        [SerializeField] private string m_Text = "";
-
-        public virtual string text
-        {
-            get => m_Text;
-            set => m_Text = value ?? "";
-        }
+        public string text { get; set; } = "";
     }
 
     public class Image : Graphic
     {
-        [SerializeField] private Sprite m_Sprite;
-
-        public Sprite sprite
-        {
-            get => m_Sprite;
-            set => m_Sprite = value;
-        }
+        public Sprite sprite { get; set; }
     }
 
     /// <summary>onClick holds what a press calls; the host presses a button with onClick.Invoke().</summary>
@@ -44,12 +26,6 @@ namespace UnityEngine.UI
         [Serializable]
         public class ButtonClickedEvent : UnityEvent { }
 
-        [SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-
-        public ButtonClickedEvent onClick
-        {
-            get => m_OnClick;
-            set => m_OnClick = value;
-        }
+        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
     }
 }
