@@ -9,11 +9,6 @@ public static class CollisionDetection
     {
         Collider colliderA = a.GetComponent<Collider>();
         Collider colliderB = b.GetComponent<Collider>();
-        if (colliderA == null || colliderB == null)
-        {
-            return false;
-        }
-
         return colliderA.bounds.Intersects(colliderB.bounds);
     }
 }

@@ -30,7 +30,6 @@ public class CubeEffectPoolController : MonoBehaviour, ISpawnEvent
         timeLeft -= Time.deltaTime;
         if (timeLeft <= 0)
         {
-            target = null;
             pool.Despawn(gameObject);
         }
     }

@@ -21,8 +21,6 @@ public class IngameUiController : MonoBehaviour
     private ItemData bombs;
     private ItemData hearts;
 
-    private bool listening = false;
-
     private void Awake()
     {
         bombButton.onClick.AddListener(OnBombClick);
@@ -30,21 +28,17 @@ public class IngameUiController : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows the current values and, on the first call, starts following their events. The first
-    /// call comes from GameController.Init, before the level starts, so no change is missed.
+    /// Shows the current values and follows their events. It is called from GameController.Init,
+    /// before the level starts, so no change is missed.
     /// </summary>
     public void UpdateIngameUi()
     {
         var events = GameController.instance.events;
-        if (!listening)
-        {
-            listening = true;
-            events.levelChanged.AddListener(OnLevelChanged);
-            events.scoreChanged.AddListener(OnScoreChanged);
-            events.highScoreChanged.AddListener(OnBestScoreChanged);
-            events.newHighscore.AddListener(OnBestScoreChanged);
-            events.showHint.AddListener(OnShowHint);
-        }
+        events.levelChanged.AddListener(OnLevelChanged);
+        events.scoreChanged.AddListener(OnScoreChanged);
+        events.highScoreChanged.AddListener(OnBestScoreChanged);
+        events.newHighscore.AddListener(OnBestScoreChanged);
+        events.showHint.AddListener(OnShowHint);
 
         OnLevelChanged(GameController.instance.level);
         OnScoreChanged(GameController.instance.levelController.score);
@@ -98,11 +92,11 @@ public class IngameUiController : MonoBehaviour
 
     void OnBombClick()
     {
-        bombs?.use.Invoke();
+        bombs.use.Invoke();
     }
 
     void OnHeartClick()
     {
-        hearts?.use.Invoke();
+        hearts.use.Invoke();
     }
 }

@@ -28,9 +28,13 @@ public class InputController : MonoBehaviour
 
             TouchPhase phase = touch.phase;
             if (phase == TouchPhase.Moved)
+            {
                 GameController.instance.ProcessInputMove(touch.deltaPosition);
+            }
             else if (phase == TouchPhase.Ended)
+            {
                 GameController.instance.ProcessInputFire();
+            }
         }
     }
 }

@@ -125,9 +125,13 @@ public class ItemController : MonoBehaviour
         {
             GameController.instance.events.adFinished.Invoke(placement, result);
             if (result)
+            {
                 OnRewardedSuccess();
+            }
             else
+            {
                 OnRewardedFail();
+            }
         });
     }
 

@@ -1000,7 +1000,8 @@ public class LevelController : MonoBehaviour
         CreateCoins(5, pos);
         adCube.Clear();
         GameController.instance.events.adStarted.Invoke(GameController.PL_INTER_COIN, true);
-        Ads.AdNetwork.ShowInterstitial(GameController.PL_INTER_COIN, result => GameController.instance.events.adFinished.Invoke(GameController.PL_INTER_COIN, result));
+        Ads.AdNetwork.ShowInterstitial(GameController.PL_INTER_COIN,
+            result => GameController.instance.events.adFinished.Invoke(GameController.PL_INTER_COIN, result));
     }
 
     void CreateCoins(int count, Vector3 startPos)

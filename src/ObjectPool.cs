@@ -35,16 +35,7 @@ public class ObjectPool
 
     public GameObject Spawn(Vector3 position = default)
     {
-        GameObject go = null;
-        // Objects destroyed from outside are dropped.
-        while (go == null && idle.Count > 0)
-        {
-            go = idle.Pop();
-        }
-        if (go == null)
-        {
-            go = Create();
-        }
+        GameObject go = idle.Count > 0 ? idle.Pop() : Create();
 
         go.transform.position = position;
         go.SetActive(true);
@@ -60,12 +51,6 @@ public class ObjectPool
 
     public void Despawn(GameObject go)
     {
-        // Despawning twice would put the object in the pool twice.
-        if (!go.activeSelf)
-        {
-            return;
-        }
-
         go.SetActive(false);
         idle.Push(go);
         count--;

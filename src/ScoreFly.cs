@@ -25,7 +25,6 @@ public class ScoreFly : MonoBehaviour, ISpawnEvent
 
     public void Jump()
     {
-        transform.DOKill();
         transform.DOMoveY(transform.position.y + jumpHeight, jumpDuration).OnComplete(OnJumpComplete);
     }
 

@@ -42,12 +42,7 @@ public class TimeUtils : MonoBehaviour
 
         foreach (var call in ready)
         {
-            // A call that paused stops the rest until resumed; a call stopped by an earlier one is
-            // no longer in the list and does not fire.
-            if (paused)
-            {
-                return;
-            }
+            // A call stopped by an earlier one is no longer in the list and does not fire.
             if (calls.Remove(call))
             {
                 call.action();

@@ -10,7 +10,7 @@ namespace Core.Services.Localization
     /// </summary>
     public class LocaleService
     {
-        private const string StringsResource = "Core.Services.Localization.strings.txt";
+        private const string STRINGS_RESOURCE = "Core.Services.Localization.strings.txt";
 
         private static LocaleService instance;
 
@@ -35,7 +35,7 @@ namespace Core.Services.Localization
 
         private LocaleService()
         {
-            using (Stream stream = typeof(LocaleService).Assembly.GetManifestResourceStream(StringsResource))
+            using (Stream stream = typeof(LocaleService).Assembly.GetManifestResourceStream(STRINGS_RESOURCE))
             using (StreamReader reader = new StreamReader(stream))
             {
                 string line;
