@@ -77,6 +77,7 @@ public class LevelPrefab: MonoBehaviour
                 go.transform.rotation = oldCube.gameObject.transform.rotation;
 
                 CubePrefab newCube = go.GetComponent<CubePrefab>(); 
+                newCube.levelController = levelController;
                 newCubes.Add(newCube);
             }
         }
@@ -550,9 +551,10 @@ public class LevelPrefab: MonoBehaviour
 
         foreach (CubeData cubeData in data.cubes)
         {
-            // Throws if the saved number has no template in the current cube set.
-            var template = levelConfig.cubeSet.GetCubeByNumber(cubeData.number).gameObject;
-            GameObject go = GameObject.Instantiate(template, this.gameObject.transform);
+            // A saved number with no template in the current cube set is skipped.
+            var template = levelConfig.cubeSet.GetCubeByNumber(cubeData.number);
+            if (template == null) continue;
+            GameObject go = GameObject.Instantiate(template.gameObject, this.gameObject.transform);
 
             go.transform.localPosition = new Vector3(cubeData.x, cubeData.y, cubeData.z);
             go.transform.rotation = new Quaternion(cubeData.qX, cubeData.qY, cubeData.qZ, cubeData.qW);

@@ -34,6 +34,8 @@ public class SaveController : MonoBehaviour {
 	}
 	
 	public void Save (GameData data, string filename = DATA_SAVE_FILE) {
+		// Movie mode plays a fresh GameData, which must not replace the player's save.
+		if (GameController.movieMode) return;
 		gameDataSaver.Save(data, filename);
 	}
 	
@@ -47,8 +49,9 @@ public class SaveController : MonoBehaviour {
 	
 
 	public void SaveLevel(LevelController levelController) {
-		// Without a level prefab nothing is written, and any earlier level save stays as it was.
-		if (levelController == null || levelController.levelPrefab == null) return;
+		// Without a level prefab, or in movie mode, nothing is written, and any earlier level save
+		// stays as it was.
+		if (levelController == null || levelController.levelPrefab == null || GameController.movieMode) return;
 		
 		var state = LevelDataSerializer.Serialize(levelController);
 		

@@ -12,6 +12,8 @@ public class SplatterParticlesPool : MonoBehaviour
 	int maxParticles = 1500;
 	ParticleData[] particleData = null;
 	int particleIndex = 0;
+	// Slots that hold a decal; stays at maxParticles once the index has wrapped.
+	int particleCount = 0;
 	
 	private ParticleSystem.Particle[] particles = null;
 	
@@ -80,10 +82,11 @@ public class SplatterParticlesPool : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Copies every slot, then passes only the first particleIndex of them to the particle system.
+	/// Copies every slot, then passes the filled ones to the particle system.
 	/// </summary>
 	private void DrawParticles()
 	{
+		particleCount = Math.Max(particleCount, particleIndex);
 		for (int i = 0; i < particleData.Length; i++)
 		{
 			particles[i].position = particleData[i].position;
@@ -92,14 +95,15 @@ public class SplatterParticlesPool : MonoBehaviour
 			particles[i].startSize = particleData[i].size;
 		}
 	
-		decalParticleSystem.SetParticles(particles, particleIndex);
+		decalParticleSystem.SetParticles(particles, particleCount);
 	}
 	
 	public void Clear()
 	{
-		// Resetting the index hides all decals. The slot data remains until later splats overwrite
-		// it.
+		// Resetting the index and count hides all decals. The slot data remains until later splats
+		// overwrite it.
 		particleIndex = 0;
+		particleCount = 0;
 		DrawParticles();
 	}
 }

@@ -180,6 +180,11 @@ public class PlayTests : World
         int score = scene.LevelController.score, next = Waiting().number;
 
         Engine.Quit();
+        // A saved number the cube set lacks is skipped, and the rest of the save still loads.
+        var saver = new SaveControllerAbstract<LevelData>();
+        saver.Load(out var saved, "/levelData.dat");
+        saved.cubes.Insert(0, new CubeData { number = 3 });
+        saver.Save(saved, "/levelData.dat");
         Launch();
 
         var restored = Settled();
@@ -202,5 +207,9 @@ public class PlayTests : World
         Engine.Run(3f);
         Assert.True(Settled().Length <= restored.Length);
         Assert.Equal(-4f, Waiting().transform.position.z, 2);
+
+        // Reskinned cubes still report to the level controller.
+        scene.Board.ProcessCubesSkins();
+        Assert.All(scene.Board.cubes, c => Assert.Same(scene.LevelController, c.levelController));
     }
 }

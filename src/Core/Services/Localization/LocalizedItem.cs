@@ -61,7 +61,7 @@ namespace Core.Services.Localization
                 defaultLinkedSizes = new Dictionary<LocalizedItem, float>();
                 // Each label's current fontSizeMax is kept as its default; a linked item listed
                 // twice, or this item listed, makes Add throw.
-                defaultLinkedSizes.Add(this, textField.fontSizeMax);
+                if (textField != null) defaultLinkedSizes.Add(this, textField.fontSizeMax);
 
                 foreach (LocalizedItem item in linkedFontSizeItems)
                 {
@@ -84,7 +84,7 @@ namespace Core.Services.Localization
             if (linkedFontSizeItems != null && linkedFontSizeItems.Count > 0)
             {
                 defaultLinkedSizes = new Dictionary<LocalizedItem, float>();
-                defaultLinkedSizes.Add(this, textField.fontSizeMax);
+                if (textField != null) defaultLinkedSizes.Add(this, textField.fontSizeMax);
 
                 foreach (LocalizedItem item in linkedFontSizeItems)
                 {
