@@ -193,11 +193,6 @@ public class GameController : MonoBehaviour {
             this.needSendLevelStart = false;
         }
 
-        if (this.gameData.gameStarts > 2)
-        {
-            this.needSendLevelStart = false;
-        }
-
         StartLevel();
 
         if (movieMode)
@@ -372,8 +367,7 @@ public class GameController : MonoBehaviour {
     /// </summary>
     private void Update()
     {
-        var playTimeEvent = this.IsPlayTimeAchieved();
-        if (playTimeEvent > 0)
+        if (this.IsPlayTimeAchieved() > 0)
             this.SavePlayTime();
     }
 

@@ -31,7 +31,7 @@ public class LevelController : MonoBehaviour
             GameController.instance.events.scoreChanged.Invoke(value);
             // Progress is a fraction of levelTargetScore, which StartLevel sets to 5000; a score
             // of 1250 reports 0.25. A target of zero would divide by zero.
-            float progress = (float)_score / (float)levelTargetScore;
+            float progress = (float)_score / levelTargetScore;
             GameController.instance.events.levelProgressChanged.Invoke(progress);
 
             // On the very first start of level 0 with no best score yet, the high-score events are
@@ -334,8 +334,7 @@ public class LevelController : MonoBehaviour
         if (fireNumber < 5)
         {
             List<int> levelCubeNumbers = levelPrefab.GetCubeNumbers();
-            CubePrefab prefab = levelConfig.cubeSet.GetCubeFromNumberList(fireNumber, levelCubeNumbers);
-            return prefab;
+            return levelConfig.cubeSet.GetCubeFromNumberList(fireNumber, levelCubeNumbers);
         }
             
         return levelConfig.cubeSet.GetCubePrefab(fireNumber, cubeLastNumber);

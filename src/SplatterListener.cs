@@ -19,8 +19,7 @@ public class SplatterListener : MonoBehaviour
 	/// GetCollisionEvents refills the reused list. The loop goes by the list's Count.
 	/// </summary>
 	void OnParticleCollision(GameObject other) {
-		int numCollisionEvents = explosionParticles.GetCollisionEvents(other,
-			collisionEvents);
+		explosionParticles.GetCollisionEvents(other, collisionEvents);
 	
 		for (int i = 0; i < collisionEvents.Count; i++) {
 			// Events with a zero intersection are skipped, so no decal lands at the world origin.

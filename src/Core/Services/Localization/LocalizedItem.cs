@@ -163,10 +163,7 @@ namespace Core.Services.Localization
                 return text;
             }
 
-            var textText = text;
-            var textValues = values;
-
-            return string.Format(textText, textValues);
+            return string.Format(text, values);
 
         }
 
