@@ -120,10 +120,8 @@ public class CollapseCubeController : MonoBehaviour
 
     private bool IsFirstDay()
     {
-        int fD = GameController.instance.analyticsData.firstStartTimestamp;
-
         // 86400 seconds is one day counted from the first start timestamp.
-        return (Timestamp.get() - fD < 86400);
+        return (Timestamp.get() - GameController.instance.analyticsData.firstStartTimestamp < 86400);
     }
 
     private void ReportCube(int cubeNumber)
@@ -145,25 +143,25 @@ public class CollapseCubeController : MonoBehaviour
             return;
         }
 
-        AnalyticsData aD = GameController.instance.analyticsData;
+        AnalyticsData analyticsData = GameController.instance.analyticsData;
 
         int index = GameController.IndexOfCubeNumber(cubeNumber, 2048);
 
         // Each milestone is reported and saved once, so merging 4096 again later sends nothing.
-        if (!aD.achievedNumbers[index])
+        if (!analyticsData.achievedNumbers[index])
         {
-            aD.achievedNumbers[index] = true;
+            analyticsData.achievedNumbers[index] = true;
 
-            ReportCubeHelper(string.Format("Progress_d0_{0}", cubeNumber), aD);
+            ReportCubeHelper(string.Format("Progress_d0_{0}", cubeNumber), analyticsData);
         }
     }
 
-    private void ReportCubeHelper(string cubeId, AnalyticsData aD)
+    private void ReportCubeHelper(string cubeId, AnalyticsData analyticsData)
     {
         ReportToFirebase(cubeId);
         ReportToAppsflyer(cubeId);
 
-        SaveController.instance.SaveAnalytics(aD);
+        SaveController.instance.SaveAnalytics(analyticsData);
     }
 
     private void ReportToFirebase(string eventType)
@@ -172,7 +170,6 @@ public class CollapseCubeController : MonoBehaviour
 
     private void ReportToAppsflyer(string eventType)
     {
-        Dictionary<string, string> eventValues = new Dictionary<string, string>();
     }
 
     void ShowCubeCollapsed()

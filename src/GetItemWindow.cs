@@ -40,13 +40,13 @@ public class GetItemWindow : Window
     void OnOkClick()
     {
         // Any type other than IN_GAME_BOMB is logged as a heart pickup.
-        var itemType = itemData.type == ItemType.IN_GAME_BOMB
+        var placement = itemData.type == ItemType.IN_GAME_BOMB
             ? "get_item_in_game_bomb"
             : "get_item_in_game_heart";
 
         // CloseWindow is passed in as the callback; this click does not hide the popup by itself.
         GameController.instance.itemController.ShowAdAndGiveItems((int)itemData.type, itemData.count,
-            itemType,
+            placement,
             CloseWindow);
     }
 

@@ -632,10 +632,10 @@ public class LevelPrefab: MonoBehaviour
             if (cube.moving) continue;
 
 
-            Vector3 necToUp = new Vector3(0f, 700f, 0f) * cube.rb.mass;
+            Vector3 upForce = new Vector3(0f, 700f, 0f) * cube.rb.mass;
             Vector3 torque = new Vector3(180f, 180f, 180f);
 
-            cube.rb.AddForce(necToUp);
+            cube.rb.AddForce(upForce);
             cube.rb.AddTorque(torque);
         }
     }
