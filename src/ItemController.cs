@@ -79,12 +79,12 @@ public class ItemController : MonoBehaviour
 
     private void OnRewardedBombsSuccess()
     {
-        GiveItems(0, 1);
+        GiveItems((int)ItemType.IN_GAME_BOMB, 1);
     }
 
     private void OnRewardedHeartsSuccess()
     {
-        GiveItems(1, 1);
+        GiveItems((int)ItemType.IN_GAME_HEART, 1);
     }
 
     private void OnRewardedFailed()
@@ -104,11 +104,11 @@ public class ItemController : MonoBehaviour
     /// </summary>
     public void GiveItems(int itemType, int count)
     {
-        if(itemType == 0)
+        if(itemType == (int)ItemType.IN_GAME_BOMB)
         {
             bombs.count += count;
         }
-        else if (itemType == 1)
+        else if (itemType == (int)ItemType.IN_GAME_HEART)
         {
             hearts.count += count;
         }

@@ -581,12 +581,12 @@ public class LevelController : MonoBehaviour
 
         if (cube is JokerPrefab)
         {
-            GameController.instance.events.itemUsed.Invoke(1);
+            GameController.instance.events.itemUsed.Invoke((int)ItemType.IN_GAME_HEART);
             firedHearts++;
         }
         else if (cube is DynamitePrefab)
         {
-            GameController.instance.events.itemUsed.Invoke(0);
+            GameController.instance.events.itemUsed.Invoke((int)ItemType.IN_GAME_BOMB);
             firedBombs++;
         }
 

@@ -70,15 +70,15 @@ public class PromoUI : MonoBehaviour {
 
     private void OnGetBombButtonPressed()
     {
-        // Gives one of item 0 and spawns a bomb in the level.
-        GameController.instance.itemController.GiveItems(0, 1);
+        // Gives one bomb item and spawns a bomb in the level.
+        GameController.instance.itemController.GiveItems((int)ItemType.IN_GAME_BOMB, 1);
         GameController.instance.levelController.CreateBomb();
     }
 
     private void OnGetJokerButtonPressed()
     {
-        // Gives one of item 1 and spawns a heart in the level.
-        GameController.instance.itemController.GiveItems(1, 1);
+        // Gives one heart item and spawns a heart in the level.
+        GameController.instance.itemController.GiveItems((int)ItemType.IN_GAME_HEART, 1);
         GameController.instance.levelController.CreateHeart();
     }
 
