@@ -1,4 +1,4 @@
-// Rules the jobs rest on: cube pools, level wrap, score events, save loading, big-merge windows,
+// Rules the game rests on: cube pools, level wrap, score events, save loading, big-merge windows,
 // items, rate-us checks, play-time thresholds, labels, localization, cube number index.
 using System;
 using System.Collections.Generic;
