@@ -755,15 +755,15 @@ public class LevelController : MonoBehaviour
                 // Effect pools are looked up by index of the cube's number; a number missing from
                 // PovToIndex throws.
                 string particleName = "blast_" + PoolController.PovToIndex[cube.number].ToString();
-                var z = PoolController.ObjectPool[particleName].Spawn(Vector3.zero);
-                z.GetComponent<CubeEffectPoolController>().target = go.transform;
+                var effect = PoolController.ObjectPool[particleName].Spawn(Vector3.zero);
+                effect.GetComponent<CubeEffectPoolController>().target = go.transform;
             }
 
             if (cube.createEffect2 != null)
             {
                 string particleName = "confetti_" + PoolController.PovToIndex[cube.number].ToString();
-                var z = PoolController.ObjectPool[particleName].Spawn(Vector3.zero);
-                z.GetComponent<CubeEffectPoolController>().target = go.transform;
+                var effect = PoolController.ObjectPool[particleName].Spawn(Vector3.zero);
+                effect.GetComponent<CubeEffectPoolController>().target = go.transform;
             }
             
 
